@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="DataAPI.WebApiApplication" Language="C#" %>

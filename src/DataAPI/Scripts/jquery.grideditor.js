@@ -1,0 +1,1 @@
+/* Placeholder for jquery.grideditor.js: the EpicCms bundle requires the file; nothing in DataAPI loads it. */
