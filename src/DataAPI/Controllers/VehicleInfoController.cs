@@ -100,16 +100,16 @@ namespace DataAPI.Controllers
                                                  maxRows, devId, startDate.ToUniversalTime().ToString(LONG_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
                     if(more)
                     {
-                        List<VehicleInfo> jsonB = new List<VehicleInfo>();
+                        List<VehicleInfo> vhclList = new List<VehicleInfo>();
                         // more is true while positioned on a row. dbSkip advances the statement
                         // and returns false once the rows run out.
                         while(more)
                         {
-                          jsonB.Add(FillVehicleInfo(stmt));
+                          vhclList.Add(FillVehicleInfo(stmt));
                           more = stmt.dbSkip();
                         }
-                        vhcl = jsonB.ToArray();
-                        jsonB.Clear();
+                        vhcl = vhclList.ToArray();
+                        vhclList.Clear();
                     }
                 }
             }
@@ -219,14 +219,14 @@ namespace DataAPI.Controllers
                                                  maxRows, startId);
                     if(more) 
                     {
-                       List<VehicleInfo> jsonB = new List<VehicleInfo>();
+                       List<VehicleInfo> vhclList = new List<VehicleInfo>();
                        while(more)
                        {
-                          jsonB.Add(FillVehicleInfo(stmt));
+                          vhclList.Add(FillVehicleInfo(stmt));
                           more = stmt.dbSkip();
                        }
-                       vhcl = jsonB.ToArray();
-                       jsonB.Clear();
+                       vhcl = vhclList.ToArray();
+                       vhclList.Clear();
                     }
                 }
             }
