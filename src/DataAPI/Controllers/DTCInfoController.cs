@@ -162,7 +162,6 @@ namespace DataAPI.Controllers
         // GET: api/DTCInfo/5/100
         public DTCInfo[] GetById(int startId, int maxRows)
         {
-            var httpContext = HttpContext.Current;
             // GET: api/DTCInfo/50/100
             DTCInfo[] dtc = new DTCInfo[0];
             // The trace writer is null when Web API tracing is not configured. Every trace call is

@@ -173,7 +173,6 @@ namespace DataAPI.Controllers
         // GET: api/ECMInfo/5/100
         public ECMInfo[] GetById(int startId, int maxRows)
         {
-          var httpContext = HttpContext.Current;
             // GET: api/ECMInfo/50/100
             ECMInfo[] ecm = new ECMInfo[0];
             // The trace writer is null when Web API tracing is not configured. Every trace call is

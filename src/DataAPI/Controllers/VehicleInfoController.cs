@@ -170,7 +170,6 @@ namespace DataAPI.Controllers
         // GET: api/VehicleInfo/5/100
         public VehicleInfo[] GetById(int startId, int maxRows)
         {
-            var httpContext = HttpContext.Current;
             // GET: api/VehicleInfo/50/100
             VehicleInfo[] vhcl = new VehicleInfo[0];
             // The trace writer is null when Web API tracing is not configured. Every trace call is
