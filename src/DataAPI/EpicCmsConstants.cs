@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 
-namespace DataApi {
+namespace DataAPI {
     /// <summary>
     /// Route names, URL patterns, controller and action names for every route, plus the stored
     /// procedure names used for content lookups. The fields are mutable statics, so a change at

@@ -3,7 +3,7 @@ using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.Optimization;
 
-namespace DataApi
+namespace DataAPI
 {
     public static class EpicMvcHelper
     {
