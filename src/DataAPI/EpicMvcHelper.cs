@@ -77,7 +77,7 @@ namespace DataAPI
         /// NoTransform leaves the files unminified. Files are joined in the order added, so jQuery
         /// must come first and the plugins before the grid editor scripts that use them.
         /// </summary>
-        public static void AddBundles(BundleCollection Bundles)
+        public static void AddBundles(BundleCollection bundles)
         {
             var epicCms = new Bundle("~/Scripts/EpicCms", new System.Web.Optimization.NoTransform());
             // The second argument makes AddFile throw when the file is missing, so a missing
@@ -89,7 +89,7 @@ namespace DataAPI
             epicCms.AddFile("~/Scripts/jquery.grid.js", true);
             epicCms.AddFile("~/Scripts/jquery.grideditor.js", true);
           
-            Bundles.Add(epicCms);
+            bundles.Add(epicCms);
         }
 
         public static void RegisterGlobalFilters(GlobalFilterCollection filters)

@@ -36,12 +36,12 @@ namespace DataAPI
             filters.Add(new HandleErrorAttribute());
         }
 
-        public static void AddBundles(BundleCollection Bundles)
+        public static void AddBundles(BundleCollection bundles)
         {
            // Adds to the global BundleTable rather than the passed collection; the two are the
            // same only because Application_Start passes BundleTable.Bundles.
            BundleTable.Bundles.RegisterTemplateBundles();
-            EpicMvcHelper.AddBundles(Bundles);
+            EpicMvcHelper.AddBundles(bundles);
         }
 
         public static void RegisterRoutes(RouteCollection routes)
