@@ -79,7 +79,7 @@ namespace DataAPI
         /// </summary>
         public static void AddBundles(BundleCollection bundles)
         {
-            var epicCms = new Bundle("~/Scripts/EpicCms", new System.Web.Optimization.NoTransform());
+            var epicCms = new Bundle("~/Scripts/EpicCms", new NoTransform());
             // The second argument makes AddFile throw when the file is missing, so a missing
             // script fails at startup rather than producing a bundle without it.
             epicCms.AddFile("~/Scripts/jquery-1.7.2.min.js", true);
