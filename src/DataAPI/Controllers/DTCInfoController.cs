@@ -75,7 +75,7 @@ namespace DataAPI.Controllers
             // return an empty array and never null.
             DTCInfo[] dtc = new DTCInfo[0];
             WebApiApplication.messLog.Flush("DTCInfoController GetByDateRangeDevId()");
-            // Connection string if it is not valid or user not valid, returns nulll
+            // Connection string is null if it is not valid or user not valid
             string connStr = MQueue.GetConnectionString(WebApiApplication.GetAuthorization());
             SqlStmt stmt = null;
             try

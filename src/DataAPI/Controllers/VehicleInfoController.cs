@@ -85,7 +85,7 @@ namespace DataAPI.Controllers
             // Starts as an empty array, so an invalid login, no matching rows or an exception all
             // return an empty array and never null.
             VehicleInfo[] vhcl = new VehicleInfo[0];
-            // Connection string if it is not valid or user not valid, returns nulll
+            // Connection string is null if it is not valid or user not valid
             string connStr = MQueue.GetConnectionString(WebApiApplication.GetAuthorization());
             SqlStmt stmt = null;
             try
