@@ -24,7 +24,7 @@ namespace OBRAZOServices
         }
 
         /// <summary>
-        /// Formats the statement, rewrites the T-SQL forms SQLite lacks (TOP n, with (nolock),
+        /// Formats the statement, rewrites the T-SQL forms SQLite lacks (TOP n [WITH TIES], with (nolock),
         /// {ts '...'}), runs it and stands on the first row.
         /// </summary>
         /// <returns>Whether there is a first row</returns>
@@ -33,8 +33,15 @@ namespace OBRAZOServices
             string sql = string.Format(format, args);
             sql = Regex.Replace(sql, @"\{ts ('[^']*')\}", "$1");
             sql = Regex.Replace(sql, @"\s+with \(nolock\)", "", RegexOptions.IgnoreCase);
+            Match ties = Regex.Match(sql, @"^SELECT TOP (\d+) WITH TIES (.*) ORDER BY (\w+)$", RegexOptions.IgnoreCase);
             Match top = Regex.Match(sql, @"^SELECT TOP (\d+) ", RegexOptions.IgnoreCase);
-            if (top.Success)
+            if (ties.Success)
+            {
+                // Every row ranked within the first n, so the rows tied with the n-th come too.
+                sql = "SELECT * FROM (SELECT RANK() OVER (ORDER BY " + ties.Groups[3].Value + ") AS tie_rank, " + ties.Groups[2].Value
+                    + ") WHERE tie_rank <= " + ties.Groups[1].Value + " ORDER BY " + ties.Groups[3].Value;
+            }
+            else if (top.Success)
             {
                 sql = "SELECT " + sql.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
             }

@@ -49,24 +49,29 @@ namespace DataAPI.Tests
         public async Task EcmByDeviceAndDate()
         {
             Assert.Equal(new[] { 10, 12 }, Ids(await Rows("api/ECMInfo/5/2016-12-26")));
+            // A page ends only after every row of its last date.
+            Assert.Equal(new[] { 13, 14 }, Ids(await Rows("api/ECMInfo?devId=7&startDate=2016-12-26&maxRows=1")).OrderBy(i => i));
         }
 
         [Fact]
         public async Task EcmById()
         {
-            Assert.Equal(new[] { 11, 12 }, Ids(await Rows("api/ECMInfo/10")));
+            Assert.Equal(new[] { 11, 12, 13, 14 }, Ids(await Rows("api/ECMInfo/10")));
         }
 
         [Fact]
         public async Task VehicleByDeviceAndDate()
         {
             Assert.Equal(new[] { 20, 22 }, Ids(await Rows("api/VehicleInfo/5/2016-12-26/2016-12-30")));
+            // A page ends only after every row of its last date, and a start with milliseconds skips only what is returned.
+            Assert.Equal(new[] { 23, 24 }, Ids(await Rows("api/VehicleInfo?devId=7&startDate=2016-12-26&maxRows=1")).OrderBy(i => i));
+            Assert.Equal(new[] { 26 }, Ids(await Rows("api/VehicleInfo?devId=7&maxRows=1&startDate=" + Uri.EscapeDataString("2016-12-29T13:00:00.25Z"))));
         }
 
         [Fact]
         public async Task VehicleById()
         {
-            Assert.Equal(new[] { 21, 22 }, Ids(await Rows("api/VehicleInfo/20/5")));
+            Assert.Equal(new[] { 21, 22 }, Ids(await Rows("api/VehicleInfo/20/2")));
         }
 
         [Fact]
@@ -85,6 +90,7 @@ namespace DataAPI.Tests
             Assert.Equal(new[] { 1 }, Ids(page));
             string last = page[0].GetProperty("UTCDate").GetString()!;
             Assert.Equal(new[] { 2 }, Ids(await Rows("api/DTCInfo?devId=5&maxRows=1&startDate=" + Uri.EscapeDataString(last))));
+            Assert.Equal(new[] { 6, 7 }, Ids(await Rows("api/DTCInfo?devId=7&startDate=2016-12-26&maxRows=1")).OrderBy(i => i));
         }
 
         [Fact]

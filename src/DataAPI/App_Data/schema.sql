@@ -1,4 +1,4 @@
--- The tables the controllers read, in SQLite types. rdate holds UTC as 'yyyy-MM-dd HH:mm:ss';
+-- The tables the controllers read, in SQLite types. rdate holds UTC as 'yyyy-MM-dd HH:mm:ss[.fff]';
 -- FLOAT, not REAL, so that Mono.Data.Sqlite reads doubles.
 CREATE TABLE dtcevents (
     id INTEGER PRIMARY KEY,

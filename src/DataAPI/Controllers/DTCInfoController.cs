@@ -18,10 +18,15 @@ namespace DataAPI.Controllers
     public class DTCInfoController : ApiController
     {
         /// <summary>
-        /// Dates go into the SQL timestamp literal in this format, so anything finer than whole
-        /// seconds is dropped.
+        /// The end date goes into the SQL timestamp literal in this format, so anything finer than
+        /// whole seconds is dropped and DateTime.MaxValue stays within SQL Server's datetime range.
         /// </summary>
         private const string LONG_DATE = "yyyy-MM-dd HH:mm:ss";
+        /// <summary>
+        /// The start date keeps its milliseconds, so a returned UTCDate passed back as the next
+        /// start skips only the rows already returned.
+        /// </summary>
+        private const string START_DATE = "yyyy-MM-dd HH:mm:ss.fff";
         /// <summary>
         /// Row cap used by the overloads that take no maxRows.
         /// </summary>
@@ -66,7 +71,7 @@ namespace DataAPI.Controllers
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
         /// <param name="endDate">End date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/DTCInfo/5/2016-12-26/2016-12-30
         public DTCInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
@@ -85,10 +90,11 @@ namespace DataAPI.Controllers
                 {
                     // The window excludes the start and includes the end. Both bounds are
                     // converted to UTC first. For example, with a start of 10:00:00, a row stamped
-                    // 10:00:00 is skipped. Passing the last returned UTCDate as the next start
-                    // therefore pages forward without repeating rows.
-                    bool more = stmt.DoSQLFormat("SELECT TOP {0} * FROM dtcevents with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
-                                                 maxRows, devId, startDate.ToUniversalTime().ToString(LONG_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
+                    // 10:00:00 is skipped. WITH TIES ends a page only after all rows of its last
+                    // date, so passing the last returned UTCDate as the next start pages forward
+                    // without repeating or losing rows.
+                    bool more = stmt.DoSQLFormat("SELECT TOP {0} WITH TIES * FROM dtcevents with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
+                                                 maxRows, devId, startDate.ToUniversalTime().ToString(START_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
                     if(more)
                     {
                         List<DTCInfo> dtcList = new List<DTCInfo>();
@@ -133,7 +139,7 @@ namespace DataAPI.Controllers
         /// </summary>
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/DTCInfo/5/2016-12-26/2016-12-30
         public DTCInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, int maxRows)

@@ -17,10 +17,15 @@ namespace DataAPI.Controllers
     public class ECMInfoController : ApiController
     {
         /// <summary>
-        /// Dates go into the SQL timestamp literal in this format, so anything finer than whole
-        /// seconds is dropped.
+        /// The end date goes into the SQL timestamp literal in this format, so anything finer than
+        /// whole seconds is dropped and DateTime.MaxValue stays within SQL Server's datetime range.
         /// </summary>
         private const string LONG_DATE = "yyyy-MM-dd HH:mm:ss";
+        /// <summary>
+        /// The start date keeps its milliseconds, so a returned UTCDate passed back as the next
+        /// start skips only the rows already returned.
+        /// </summary>
+        private const string START_DATE = "yyyy-MM-dd HH:mm:ss.fff";
         private const int DEFAULT_MAX_ROWS = 100;
         /// <summary>
         /// Fill ECM record with SQL statement fields
@@ -80,7 +85,7 @@ namespace DataAPI.Controllers
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
         /// <param name="endDate">End date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/ECMInfo/5/2016-12-26/2016-12-30
         public ECMInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
@@ -98,9 +103,10 @@ namespace DataAPI.Controllers
                 if(WebApiApplication.GetStmt(connStr, out stmt))
                 {
                     // The window excludes the start and includes the end, in UTC. Passing the last
-                    // returned UTCDate as the next start pages forward without repeating rows.
-                    bool more = stmt.DoSQLFormat("SELECT TOP {0} * FROM enginein with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
-                                                 maxRows, devId, startDate.ToUniversalTime().ToString(LONG_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
+                    // returned UTCDate as the next start pages forward without repeating rows, and
+                    // WITH TIES ends a page only after all rows of its last date, so none is lost.
+                    bool more = stmt.DoSQLFormat("SELECT TOP {0} WITH TIES * FROM enginein with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
+                                                 maxRows, devId, startDate.ToUniversalTime().ToString(START_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
                     if(more)
                     {
                         List<ECMInfo> ecmList = new List<ECMInfo>();
@@ -144,7 +150,7 @@ namespace DataAPI.Controllers
         /// </summary>
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/ECMInfo/5/2016-12-26/2016-12-30
         public ECMInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, int maxRows)

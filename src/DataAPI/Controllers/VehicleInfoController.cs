@@ -18,10 +18,15 @@ namespace DataAPI.Controllers
     public class VehicleInfoController : ApiController
     {
         /// <summary>
-        /// Dates go into the SQL timestamp literal in this format, so anything finer than whole
-        /// seconds is dropped.
+        /// The end date goes into the SQL timestamp literal in this format, so anything finer than
+        /// whole seconds is dropped and DateTime.MaxValue stays within SQL Server's datetime range.
         /// </summary>
         private const string LONG_DATE = "yyyy-MM-dd HH:mm:ss";
+        /// <summary>
+        /// The start date keeps its milliseconds, so a returned UTCDate passed back as the next
+        /// start skips only the rows already returned.
+        /// </summary>
+        private const string START_DATE = "yyyy-MM-dd HH:mm:ss.fff";
         private const int DEFAULT_MAX_ROWS = 100;
         /// <summary>
         /// Fill spreader record with SQL statement fields
@@ -77,7 +82,7 @@ namespace DataAPI.Controllers
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
         /// <param name="endDate">End date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/VehicleInfo/5/2016-12-26/2016-12-30
         public VehicleInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
@@ -95,9 +100,10 @@ namespace DataAPI.Controllers
                 {
                     // The window excludes the start and includes the end, after conversion to UTC.
                     // For example, a start of 10:00:00 skips a row stamped exactly 10:00:00.
-                    // Reusing the last UTCDate as the next start therefore avoids duplicate rows.
-                    bool more = stmt.DoSQLFormat("SELECT TOP {0} * FROM spreader_gps with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
-                                                 maxRows, devId, startDate.ToUniversalTime().ToString(LONG_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
+                    // WITH TIES ends a page only after all rows of its last date, so reusing the
+                    // last UTCDate as the next start neither repeats nor loses rows.
+                    bool more = stmt.DoSQLFormat("SELECT TOP {0} WITH TIES * FROM spreader_gps with (nolock) WHERE hand_code = {1} and rdate > {{ts '{2}'}} and rdate <= {{ts '{3}'}} ORDER BY rdate",
+                                                 maxRows, devId, startDate.ToUniversalTime().ToString(START_DATE), endDate.ToUniversalTime().ToString(LONG_DATE));
                     if(more)
                     {
                         List<VehicleInfo> vhclList = new List<VehicleInfo>();
@@ -142,7 +148,7 @@ namespace DataAPI.Controllers
         /// </summary>
         /// <param name="devId">Handheld ID to which record is assigned</param>
         /// <param name="startDate">Start date for query records</param>
-        /// <param name="maxRows">Maximum number of rows returned</param>
+        /// <param name="maxRows">Maximum number of rows returned, passed only by rows that share the last row's date</param>
         /// <returns></returns>
         // GET: api/VehicleInfo/5/2016-12-26/2016-12-30
         public VehicleInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, int maxRows)
