@@ -76,8 +76,8 @@ namespace DataAPI.Controllers
         // GET: api/DTCInfo/5/2016-12-26/2016-12-30
         public DTCInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
         {
-            // Starts as an empty array, so an invalid login, no matching rows or an exception all
-            // return an empty array and never null.
+            // Starts as an empty array, so an invalid login or no matching rows return an empty
+            // array and never null.
             DTCInfo[] dtc = new DTCInfo[0];
             WebApiApplication.messLog.Flush("DTCInfoController GetByDateRangeDevId()");
             // Connection string is null if it is not valid or user not valid
@@ -112,9 +112,10 @@ namespace DataAPI.Controllers
             }
             catch (System.Exception e)
             {
-              // The exception is logged and swallowed. Rows read before the failure are discarded,
-              // because dtc is only assigned after the loop completes.
+              // The exception is logged and thrown on, so the caller sees the failure and not an
+              // empty array.
               WebApiApplication.messLog.Flush("DTCInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+              throw;
             }
             finally
             {  // No matter the outcome, close db
@@ -233,6 +234,7 @@ namespace DataAPI.Controllers
             catch (System.Exception e)
             {
                 WebApiApplication.messLog.Flush("DTCInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+                throw;
             }
             finally
             {  // Closing the current RowSet

@@ -90,8 +90,8 @@ namespace DataAPI.Controllers
         // GET: api/ECMInfo/5/2016-12-26/2016-12-30
         public ECMInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
         {
-            // Starts as an empty array, so an invalid login, no matching rows or an exception all
-            // return an empty array and never null.
+            // Starts as an empty array, so an invalid login or no matching rows return an empty
+            // array and never null.
             ECMInfo[] ecm = new ECMInfo[0];
             WebApiApplication.messLog.Flush("ECMInfoController GetByDateRangeDevId()");
             // Connection string is null if it is not valid or user not valid
@@ -123,9 +123,10 @@ namespace DataAPI.Controllers
             }
             catch (System.Exception e)
             {
-              // The exception is logged and swallowed. Partially read rows are discarded, because
-              // ecm is only assigned after the loop.
+              // The exception is logged and thrown on, so the caller sees the failure and not an
+              // empty array.
               WebApiApplication.messLog.Flush("ECMInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+              throw;
             }
             finally
             {  // No matter the outcome, close db
@@ -243,6 +244,7 @@ namespace DataAPI.Controllers
             catch (System.Exception e)
             {
               WebApiApplication.messLog.Flush("ECMInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+              throw;
             }
             finally
             {  // Closing the current RowSet

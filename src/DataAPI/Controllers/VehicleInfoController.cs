@@ -87,8 +87,8 @@ namespace DataAPI.Controllers
         // GET: api/VehicleInfo/5/2016-12-26/2016-12-30
         public VehicleInfo[] GetByDateRangeDevId(int devId, System.DateTime startDate, System.DateTime endDate, int maxRows)
         {
-            // Starts as an empty array, so an invalid login, no matching rows or an exception all
-            // return an empty array and never null.
+            // Starts as an empty array, so an invalid login or no matching rows return an empty
+            // array and never null.
             VehicleInfo[] vhcl = new VehicleInfo[0];
             // Connection string is null if it is not valid or user not valid
             string connStr = MQueue.GetConnectionString(WebApiApplication.GetAuthorization());
@@ -121,9 +121,10 @@ namespace DataAPI.Controllers
             }
             catch (System.Exception e)
             {
-              // The exception is logged and swallowed. Rows read before the failure are dropped,
-              // because vhcl is only assigned after the loop.
+              // The exception is logged and thrown on, so the caller sees the failure and not an
+              // empty array.
               WebApiApplication.messLog.Flush("VehicleInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+              throw;
             }
             finally
             {  // No matter the outcome, close db
@@ -238,6 +239,7 @@ namespace DataAPI.Controllers
             catch (System.Exception e)
             {
               WebApiApplication.messLog.Flush("VehicleInfoController GetByDateRangeDevId() Excp: {0}", e.Message);
+              throw;
             }
             finally
             {  // Closing the current RowSet
