@@ -24,8 +24,8 @@ namespace OBRAZOServices
         }
 
         /// <summary>
-        /// Formats the statement, rewrites the T-SQL forms SQLite lacks (TOP n [WITH TIES], with (nolock),
-        /// {ts '...'}), runs it and stands on the first row.
+        /// Formats the statement, rewrites the T-SQL forms SQLite lacks (TOP n [WITH TIES],
+        /// with (nolock), {ts '...'}), runs it and stands on the first row.
         /// </summary>
         /// <returns>Whether there is a first row</returns>
         public bool DoSQLFormat(string format, params object[] args)
